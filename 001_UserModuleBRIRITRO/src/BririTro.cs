@@ -42,7 +42,7 @@ namespace UserModule_BRIRITRO
             if( Functions.TestForTrue ( Functions.BoolToInt (IF_0 == 11) ) ) 
                 { 
                 __context__.SourceCodeLine = 82;
-                COMMAND  .UpdateValue ( ""  ) ; 
+                COMMAND  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0000\u0001\u0000\u0064"  ) ; 
                 __context__.SourceCodeLine = 83;
                 MakeString ( TX__DOLLAR__ , "{0}", COMMAND ) ; 
                 __context__.SourceCodeLine = 85;
@@ -51,7 +51,7 @@ namespace UserModule_BRIRITRO
                     __context__.SourceCodeLine = 87;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 88;
-                    COMMAND  .UpdateValue ( ""  ) ; 
+                    COMMAND  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0000\u0065\u0000\u0064"  ) ; 
                     __context__.SourceCodeLine = 89;
                     MakeString ( TX__DOLLAR__ , "{0}", COMMAND ) ; 
                     } 
@@ -63,7 +63,7 @@ namespace UserModule_BRIRITRO
                     __context__.SourceCodeLine = 94;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 95;
-                    COMMAND  .UpdateValue ( ""  ) ; 
+                    COMMAND  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0000\u00C9\u0000\u0027"  ) ; 
                     __context__.SourceCodeLine = 96;
                     MakeString ( TX__DOLLAR__ , "{0}", COMMAND ) ; 
                     } 

@@ -80,7 +80,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                 if  ( Functions.TestForTrue  (  ( __SPLS_TMPVAR__SWTCH_1__ == ( 3) ) ) ) 
                     { 
                     __context__.SourceCodeLine = 115;
-                    STR  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000" + Functions.Chr (  (int) ( LEVEL ) )  ) ; 
+                    STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000" + Functions.Chr (  (int) ( LEVEL ) )  ) ; 
                     __context__.SourceCodeLine = 116;
                     MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                     
@@ -89,7 +89,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                 else if  ( Functions.TestForTrue  (  ( __SPLS_TMPVAR__SWTCH_1__ == ( 1) ) ) ) 
                     { 
                     __context__.SourceCodeLine = 121;
-                    STR  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000\u0001"  ) ; 
+                    STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000\u0001"  ) ; 
                     __context__.SourceCodeLine = 122;
                     MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                     
@@ -98,7 +98,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                 else if  ( Functions.TestForTrue  (  ( __SPLS_TMPVAR__SWTCH_1__ == ( 2) ) ) ) 
                     { 
                     __context__.SourceCodeLine = 127;
-                    STR  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000\u0000"  ) ; 
+                    STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\u0000\u0000"  ) ; 
                     __context__.SourceCodeLine = 128;
                     MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                     
@@ -107,7 +107,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                 else if  ( Functions.TestForTrue  (  ( __SPLS_TMPVAR__SWTCH_1__ == ( 12) ) ) ) 
                     { 
                     __context__.SourceCodeLine = 133;
-                    STR  .UpdateValue ( ""  ) ; 
+                    STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0001\u0001\u0000\u0064"  ) ; 
                     __context__.SourceCodeLine = 134;
                     MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                     __context__.SourceCodeLine = 136;
@@ -116,7 +116,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                         __context__.SourceCodeLine = 138;
                         Functions.Delay (  (int) ( 10 ) ) ; 
                         __context__.SourceCodeLine = 139;
-                        STR  .UpdateValue ( ""  ) ; 
+                        STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0001\u0065\u0000\u0064"  ) ; 
                         __context__.SourceCodeLine = 140;
                         MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                         } 
@@ -127,7 +127,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                         __context__.SourceCodeLine = 144;
                         Functions.Delay (  (int) ( 10 ) ) ; 
                         __context__.SourceCodeLine = 145;
-                        STR  .UpdateValue ( ""  ) ; 
+                        STR  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0001\u00C9\u0000\u0027"  ) ; 
                         __context__.SourceCodeLine = 146;
                         MakeString ( TX__DOLLAR__ , "{0}", STR ) ; 
                         } 

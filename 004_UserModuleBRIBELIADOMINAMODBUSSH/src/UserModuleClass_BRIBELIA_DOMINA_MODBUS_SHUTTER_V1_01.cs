@@ -4,8 +4,6 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
     using Crestron.Logos.SplusLibrary;
     using Crestron.Logos.SplusObjects;
     using Crestron.SimplSharp;
-    using Crestron.SimplSharpPro;
-    using Crestron.SimplSharpPro.DeviceSupport;
 
     // Namespaces for Logos
     using Crestron.Logos;
@@ -54,7 +52,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
             if ( Functions.TestForTrue  ( ( __SPLS_TMPVAR__SWTCH_1__ == ( 1 ) ) ) ) 
                 { 
                 __context__.SourceCodeLine = 88;
-                STR1  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0008"  ) ; 
+                STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0008"  ) ; 
                 __context__.SourceCodeLine = 89;
                 MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                 } 
@@ -62,7 +60,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
             else if ( Functions.TestForTrue  ( ( __SPLS_TMPVAR__SWTCH_1__ == ( 2 ) ) ) ) 
                 { 
                 __context__.SourceCodeLine = 94;
-                STR1  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0010"  ) ; 
+                STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0010"  ) ; 
                 __context__.SourceCodeLine = 95;
                 MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                 } 
@@ -70,7 +68,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
             else if ( Functions.TestForTrue  ( ( __SPLS_TMPVAR__SWTCH_1__ == ( 3 ) ) ) ) 
                 { 
                 __context__.SourceCodeLine = 100;
-                STR1  .UpdateValue ( ""  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0018"  ) ; 
+                STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006"  + Functions.Chr (  (int) ( Functions.High( (ushort) ( ID ) ) ) ) + Functions.Chr (  (int) ( Functions.Low( (ushort) ( ID ) ) ) ) + "\0" + "\u0018"  ) ; 
                 __context__.SourceCodeLine = 101;
                 MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                 } 
@@ -78,7 +76,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
             else if ( Functions.TestForTrue  ( ( __SPLS_TMPVAR__SWTCH_1__ == ( 4 ) ) ) ) 
                 { 
                 __context__.SourceCodeLine = 106;
-                STR1  .UpdateValue ( ""  ) ; 
+                STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0002\u0001\u0000\u0064"  ) ; 
                 __context__.SourceCodeLine = 107;
                 MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                 __context__.SourceCodeLine = 109;
@@ -87,7 +85,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
                     __context__.SourceCodeLine = 111;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 112;
-                    STR1  .UpdateValue ( ""  ) ; 
+                    STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0002\u0065\u0000\u0064"  ) ; 
                     __context__.SourceCodeLine = 113;
                     MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                     } 
@@ -98,7 +96,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
                     __context__.SourceCodeLine = 118;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 119;
-                    STR1  .UpdateValue ( ""  ) ; 
+                    STR1  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0002\u00C9\u0000\u0027"  ) ; 
                     __context__.SourceCodeLine = 120;
                     MakeString ( TX__DOLLAR__ , "{0}", STR1 ) ; 
                     } 
@@ -164,7 +162,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
                 SplusExecutionContext __context__ = SplusThreadStartCode(__eventInfo__);
                 
                 __context__.SourceCodeLine = 154;
-                if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue(Functions.Find( "\u0002\u005C\u0028\u0073" , RX__DOLLAR__ )) && Functions.TestForTrue(Functions.BoolToInt( Byte( RX__DOLLAR__ , 8 ) == 6 )) ))  ) ) 
+                if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue(Functions.Find( "\u0000\u0000\u0000\u0000" , RX__DOLLAR__ )) && Functions.TestForTrue(Functions.BoolToInt( Byte( RX__DOLLAR__ , 8 ) == 6 )) ))  ) ) 
                     { 
                     __context__.SourceCodeLine = 156;
                     CreateWait ( "CANCELBUFFERSHORT" , 1 , CANCELBUFFERSHORT_Callback ) ;
@@ -175,7 +173,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_SHUTTER_V1_01
                 else 
                     {
                     __context__.SourceCodeLine = 204;
-                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue(Functions.Find( "\u0002\u005C\u0028\u0073" , RX__DOLLAR__ )) && Functions.TestForTrue(Functions.BoolToInt( Byte( RX__DOLLAR__ , 8 ) == 3 )) ))  ) ) 
+                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue(Functions.Find( "\u0000\u0000\u0000\u0000" , RX__DOLLAR__ )) && Functions.TestForTrue(Functions.BoolToInt( Byte( RX__DOLLAR__ , 8 ) == 3 )) ))  ) ) 
                         { 
                         __context__.SourceCodeLine = 206;
                         X = (ushort) ( (X + 1) ) ; 

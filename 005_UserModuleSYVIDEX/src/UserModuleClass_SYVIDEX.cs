@@ -64,7 +64,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 121;
                 TEMP = (ushort) ( (ISETPOINT[ (ID) ] + ONOFF[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 122;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 123;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -74,7 +74,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 128;
                 TEMP = (ushort) ( (ISETPOINT[ (ID) ] + ONOFF[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 129;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 130;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -84,7 +84,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 135;
                 TEMP = (ushort) ( (LOCKUNLOCK[ (ID) ] + HEATCOOL[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 136;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 137;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -94,7 +94,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 142;
                 TEMP = (ushort) ( (LOCKUNLOCK[ (ID) ] + HEATCOOL[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 143;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 144;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -104,7 +104,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 149;
                 TEMP = (ushort) ( (LOCKUNLOCK[ (ID) ] + HEATCOOL[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 150;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 151;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -114,7 +114,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 156;
                 TEMP = (ushort) ( (LOCKUNLOCK[ (ID) ] + HEATCOOL[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 157;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 3) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 158;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -124,7 +124,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                 __context__.SourceCodeLine = 163;
                 TEMP = (ushort) ( (ISETPOINT[ (ID) ] + ONOFF[ (ID) ]) ) ; 
                 __context__.SourceCodeLine = 164;
-                BUFF  .UpdateValue ( "" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0006" + Functions.Chr( (Functions.High( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.Low( (ushort)( (ADDR + 1) ) )) ) + Functions.Chr( (Functions.High( TEMP )) ) + Functions.Chr( (Functions.Low( TEMP )) )  ) ; 
                 __context__.SourceCodeLine = 165;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 } 
@@ -132,7 +132,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
             else if (  ( __SPLS_TMPVAR__SWTCH_1__ == ( 8 ) ) ) 
                 {
                 __context__.SourceCodeLine = 170;
-                BUFF  .UpdateValue ( ""  ) ; 
+                BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0004\u0004\u0000\u0078"  ) ; 
                 __context__.SourceCodeLine = 171;
                 MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                 __context__.SourceCodeLine = 173;
@@ -141,7 +141,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 175;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 176;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0004\u007C\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 177;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -152,7 +152,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 182;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 183;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0004\u00F4\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 184;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -163,7 +163,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 189;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 190;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0005\u006C\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 191;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -174,7 +174,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 196;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 197;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0005\u00E4\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 198;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -185,7 +185,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 203;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 204;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0006\u005C\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 205;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -196,7 +196,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 210;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 211;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0006\u00D4\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 212;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 
@@ -207,7 +207,7 @@ private ushort COMMANDTYPE (  SplusExecutionContext __context__, ushort TYPE , u
                     __context__.SourceCodeLine = 217;
                     Functions.Delay (  (int) ( 10 ) ) ; 
                     __context__.SourceCodeLine = 218;
-                    BUFF  .UpdateValue ( ""  ) ; 
+                    BUFF  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0007\u004C\u0000\u0078"  ) ; 
                     __context__.SourceCodeLine = 219;
                     MakeString ( TX__DOLLAR__ , "{0}", BUFF ) ; 
                     } 

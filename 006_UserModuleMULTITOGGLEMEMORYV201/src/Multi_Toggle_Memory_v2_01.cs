@@ -2,7 +2,6 @@ using System;
 using Crestron.Logos.SplusLibrary;
 using Crestron.Logos.SplusObjects;
 using Crestron.SimplSharp;
-using Amib.Threading.Internal;
 
 namespace UserModule_MULTI_TOGGLE_MEMORY_V2_01
 {
