@@ -59,7 +59,7 @@ for (int n = 1; n <= 8; n++)
 foreach (var module in modules.Values)
     module.FunctionMain(null);
 
-var command = new Regex(@"^\s*(\S+)\s+([\w$]+)(?:\[(\d+)\])?\s+(.*?)\s*$");
+var command = new Regex(@"^\s*(\S+)\s+([\w$]+)(?:\[(\d{1,5})\])?\s+(.*?)\s*$");
 for (string line; (line = Console.ReadLine()) != null;)
 {
     if (line.Trim().Length == 0)
@@ -86,7 +86,7 @@ for (string line; (line = Console.ReadLine()) != null;)
     {
         input.Set(input is StringInput ? Convert.FromHexString(value.Replace(" ", "")).Aggregate("", (text, b) => text + (char)b) : ushort.Parse(value));
     }
-    catch (FormatException)
+    catch (Exception e) when (e is FormatException or OverflowException)
     {
         Console.WriteLine($"error: bad value '{value}' ({(input is StringInput ? "hex bytes" : "0 to 65535")})");
     }
