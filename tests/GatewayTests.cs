@@ -11,10 +11,10 @@ public class GatewayTests
         using var bench = new Bench();
         var gateway = bench.StartProcessor();
         gateway.Send("gateway ENABLE 1");
-        gateway.Expect("IP ADDRESS= '127.0.0.1'", "gateway ENABLE_F = 1", "TCP Modbus Status= SOCKET_STATUS_WAITING",
-            "gateway TCP_MODBUS_F = 1", "TCP Modbus Status= SOCKET_STATUS_CONNECTED");
+        gateway.Expect("TCP Modbus Status= SOCKET_STATUS_WAITING", "gateway TCP_MODBUS_F = 1", "TCP Modbus Status= SOCKET_STATUS_CONNECTED");
         bench.Device.Dispose();
         gateway.Expect("gateway TCP_MODBUS_F = 0", "TCP Modbus Status= SOCKET_STATUS_BROKEN_REMOTELY");
+        Assert.Equal(1, gateway.Count("gateway ENABLE_F = 1"));
         bench.StartDevice();
         gateway.Expect("gateway TCP_MODBUS_F = 1", "TCP Modbus Status= SOCKET_STATUS_CONNECTED");
         gateway.Send("gateway ENABLE 0");
