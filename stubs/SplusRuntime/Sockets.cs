@@ -89,7 +89,10 @@ namespace Crestron.Logos.SplusObjects
                 socket = null;
                 Raise(OnSocketStatus, linked ? 4 : 3);
                 if (!reconnect)
+                {
                     session = null;
+                    return;
+                }
                 Thread.Sleep(1000);
             }
         }
