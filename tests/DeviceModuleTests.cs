@@ -53,7 +53,7 @@ public class DeviceModuleTests
     [Fact]
     public void DimmerLevelIsWrittenShownAndKeptAcrossARestart()
     {
-        using var bench = new Bench("257=0x8000");
+        using var bench = new Bench("257=0x8000", "258=0x8000");
         var dimmer = bench.Linked();
         Poll(dimmer, "dimmer");
         dimmer.Send("dimmer LEVELIN[1] 40");
@@ -65,6 +65,8 @@ public class DeviceModuleTests
         dimmer.Send("dimmer LEVELIN[1] 20");
         bench.Device.Expect("write register 257 = 41");
         dimmer.Expect("dimmer LEVELOUT[1] = 20");
+        // Another dimmer commanded before the level is stored: the level is still kept for its own.
+        Push(dimmer, "dimmer DIM_ON[2]");
         Thread.Sleep(1000);
         dimmer.End();
         bench.Device.Dispose();
@@ -143,9 +145,12 @@ public class DeviceModuleTests
     [Fact]
     public void ThermostatSetpointIsShownAtOnceAndWrittenOneSecondAfterTheLastChange()
     {
-        using var bench = new Bench("1028=0x80D7", "1029=0x20C8");
+        using var bench = new Bench("1028=0x80D7", "1029=0x20C8", "1032=0x80D7", "1033=0x00C8");
         var syvidex = bench.Linked();
         Poll(syvidex, "syvidex", "syvidex SETPOINT_F[1] = 200");
+        // A setpoint for a thermostat no poll has seen holds back no later poll.
+        syvidex.Send("syvidex SETPOINT[3] 150");
+        Poll(syvidex, "syvidex");
         syvidex.Send("syvidex SETPOINT[1] 180");
         syvidex.Expect("syvidex SETPOINT_F[1] = 180");
         Thread.Sleep(500);
@@ -153,6 +158,10 @@ public class DeviceModuleTests
         syvidex.Expect("syvidex SETPOINT_F[1] = 190");
         bench.Device.ExpectNone("write register", 0.7);
         bench.Device.Expect("write register 1029 = 8382");
-        Assert.Equal(8, bench.Device.Count("read 120 registers"));
+        Assert.Equal(9, bench.Device.Count("read 120 registers"));
+        // Another thermostat commanded within the second: the setpoint still goes to its own.
+        syvidex.Send("syvidex SETPOINT[1] 180");
+        Push(syvidex, "syvidex THERM_ON[2]");
+        bench.Device.Expect("write register 1033 = 8392", "write register 1029 = 8372");
     }
 }

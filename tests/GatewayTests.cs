@@ -1,9 +1,12 @@
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 // The gateway (003) between the processor stand-in's modules and the device stand-in.
 public class GatewayTests
 {
     const string ReadTwoFrom513 = "00 00 00 00 00 06 01 03 02 01 00 02";
+    const string WriteSevenTo5 = "00 00 00 00 00 06 01 06 00 05 00 07";
 
     [Fact]
     public void EnableLinksToTheDeviceFollowsItAndDisableUnlinks()
@@ -58,8 +61,8 @@ public class GatewayTests
     {
         using var bench = new Bench();
         var gateway = bench.Linked();
-        gateway.Send("gateway FROM_MODULE$[1] 00 00 00 00 00 06 01 06 00 05 00 07");
-        gateway.Expect("gateway TO_MODULE$[1] = 00 00 00 00 00 06 01 06 00 05 00 07");
+        gateway.Send("gateway FROM_MODULE$[1] " + WriteSevenTo5);
+        gateway.Expect("gateway TO_MODULE$[1] = " + WriteSevenTo5);
         Thread.Sleep(2000);
         gateway.Send("gateway FROM_MODULE$[1] 00 00 00 00 00 06 01 06 00 05 00 08");
         bench.Device.Expect("write register 5 = 8");
@@ -69,5 +72,25 @@ public class GatewayTests
         Thread.Sleep(1000);
         gateway.Send("gateway FROM_MODULE$[3] 00 00 00 00 00 06 01 03 00 05 00 01");
         gateway.Expect("gateway TO_MODULE$[3] = 00 00 00 00 00 05 01 03 02 00 08");
+    }
+
+    [Fact]
+    public void AWriteReplyGoesToTheWriterThoughAReadWasDroppedBeforeIt()
+    {
+        // The test answers as the device, once the gateway has taken the dropped read.
+        using var bench = new Bench();
+        var device = new TcpListener(IPAddress.Loopback, 0);
+        device.Start();
+        using var gateway = new Run("Processor", bench.Folder, "127.0.0.1", ((IPEndPoint)device.LocalEndpoint).Port);
+        gateway.Send("gateway ENABLE 1");
+        gateway.Expect("gateway TCP_MODBUS_F = 1");
+        using var link = device.AcceptTcpClient();
+        gateway.Send("gateway FROM_MODULE$[1] " + WriteSevenTo5, "gateway FROM_MODULE$[3] " + ReadTwoFrom513, "nobody POLL 1");
+        gateway.Expect("error: unknown instance 'nobody'");
+        var frame = new byte[12];
+        link.GetStream().ReadExactly(frame);
+        link.GetStream().Write(frame);
+        gateway.Expect("gateway TO_MODULE$[1] = " + WriteSevenTo5);
+        device.Stop();
     }
 }

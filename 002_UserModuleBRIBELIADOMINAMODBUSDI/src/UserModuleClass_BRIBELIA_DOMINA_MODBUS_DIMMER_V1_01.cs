@@ -24,6 +24,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
         ushort[] CHKP;
         ushort OFFSET = 0;
         ushort IARRAY = 0;
+        ushort IARRAYLEVEL = 0;
         ushort CLOCK = 0;
         ushort TIMEBUFF = 0;
         ushort LASTADDR = 0;
@@ -455,6 +456,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                     } 
                 
                 __context__.SourceCodeLine = 325;
+                IARRAYLEVEL = (ushort) ( IARRAY ) ; 
                 CreateWait ( "WAITLEVELSTORED" , 50 , WAITLEVELSTORED_Callback ) ;
                 __context__.SourceCodeLine = 333;
                 RetimeWait ( (int)( 50 ) , "WAITLEVELSTORED" ) ; 
@@ -525,10 +527,10 @@ public void WAITLEVELSTORED_CallbackFn( object stateInfo )
         __context__.RemoveFromList();
         
         __context__.SourceCodeLine = 327;
-        if ( Functions.TestForTrue  ( ( Functions.BoolToInt( ILEVEL[ (int)(IARRAY)] > 0 ) )  ) ) 
+        if ( Functions.TestForTrue  ( ( Functions.BoolToInt( ILEVEL[ (int)(IARRAYLEVEL)] > 0 ) )  ) ) 
             { 
             __context__.SourceCodeLine = 329;
-            _SplusNVRAM . LEVELSTORED [ (int)(IARRAY)]  = (ushort) ((ILEVEL[ (int)(IARRAY) ]) >> ( 1 )) ; 
+            _SplusNVRAM . LEVELSTORED [ (int)(IARRAYLEVEL)]  = (ushort) ((ILEVEL[ (int)(IARRAYLEVEL) ]) >> ( 1 )) ; 
             } 
         
         

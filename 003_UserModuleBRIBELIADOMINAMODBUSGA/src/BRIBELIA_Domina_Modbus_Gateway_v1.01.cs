@@ -328,6 +328,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
             try
             {
             SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
+            ushort IMODULE = 0;
             
             
             __context__.SourceCodeLine = 246;
@@ -336,22 +337,23 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
             if ( Functions.TestForTrue  ( ( ENABLE  .Value)  ) ) 
                 { 
                 __context__.SourceCodeLine = 248;
-                // RANGEADR is shared state and is overwritten by every input change, even one that
-                // is not forwarded later. The receive handler uses it as the address for the next
-                // reply. If a second module sends before the first reply arrives, that reply goes
-                // to the second module.
-                RANGEADR = (ushort) ( Functions.GetLastModifiedArrayIndex( __eventInfo__ ) ) ; 
+                // The module that sent this frame. RANGEADR is shared state, and the receive handler
+                // uses it as the address for the next reply; it takes the module only when its frame
+                // is forwarded. If a second module's frame is forwarded before the first reply
+                // arrives, that reply goes to the second module.
+                IMODULE = (ushort) ( Functions.GetLastModifiedArrayIndex( __eventInfo__ ) ) ; 
                 __context__.SourceCodeLine = 250;
                 // Only frames with four zero bytes somewhere and function code 6 or 16 at byte 8
                 // take this path. The value is read one-based, so byte 8 is the function code
                 // after a seven-byte Modbus TCP header. Such a frame counts as a write request.
-                if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.Find( "\x00\x00\x00\x00" , FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) && Functions.TestForTrue ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ RANGEADR ] , (int)( 8 ) ) == 6 ) ) || Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ RANGEADR ] , (int)( 8 ) ) == 16 ) ) ) ) ))  ) ) 
+                if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.Find( "\x00\x00\x00\x00" , FROM_MODULE__DOLLAR__[ IMODULE ] ) ) && Functions.TestForTrue ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ IMODULE ] , (int)( 8 ) ) == 6 ) ) || Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ IMODULE ] , (int)( 8 ) ) == 16 ) ) ) ) ))  ) ) 
                     { 
                     __context__.SourceCodeLine = 252;
                     // While SETCOM is 1, read requests (function 3) from every module are dropped,
                     // not queued. This keeps a poll reply from being mistaken for the write reply,
                     // because replies are routed only by RANGEADR.
                     SETCOM = (ushort) ( 1 ) ; 
+                    RANGEADR = (ushort) ( IMODULE ) ; 
                     __context__.SourceCodeLine = 253;
                     Functions.SocketSend ( TCP_MODBUS , (CrestronString)( FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) ; 
                     __context__.SourceCodeLine = 255;
@@ -371,9 +373,10 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
                     // A read (function 3) is forwarded only when no write lockout is active. Any
                     // other function code, or a frame with no four-zero-byte run, is silently
                     // ignored.
-                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.Find( "\x00\x00\x00\x00" , FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) && Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ RANGEADR ] , (int)( 8 ) ) == 3 ) ) ) ) && Functions.TestForTrue ( Functions.Not( SETCOM ) ) ))  ) ) 
+                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.BoolToInt ( Functions.TestForTrue ( Functions.Find( "\x00\x00\x00\x00" , FROM_MODULE__DOLLAR__[ IMODULE ] ) ) && Functions.TestForTrue ( Functions.BoolToInt ( Byte( FROM_MODULE__DOLLAR__[ IMODULE ] , (int)( 8 ) ) == 3 ) ) ) ) && Functions.TestForTrue ( Functions.Not( SETCOM ) ) ))  ) ) 
                         { 
                         __context__.SourceCodeLine = 264;
+                        RANGEADR = (ushort) ( IMODULE ) ; 
                         Functions.SocketSend ( TCP_MODBUS , (CrestronString)( FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) ; 
                         } 
                     
@@ -401,7 +404,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
             
             __context__.SourceCodeLine = 257;
             // Ends the write lockout, and reads are forwarded again. Nothing else is reset;
-            // RANGEADR keeps the module of the last frame.
+            // RANGEADR keeps the module of the last forwarded frame.
             SETCOM = (ushort) ( 0 ) ; 
             
             

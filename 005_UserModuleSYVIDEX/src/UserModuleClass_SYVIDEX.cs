@@ -743,13 +743,14 @@ object SETPOINT_OnChange_7 ( Object __EventInfo__ )
     
     try
     {
-        __context__.SourceCodeLine = 520;
-        COMMAND = (ushort) ( 1 ) ; 
         __context__.SourceCodeLine = 521;
         IARRAY = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArgs__ ) ) ; 
         __context__.SourceCodeLine = 522;
         if ( Functions.TestForTrue  ( ( CHKP[ IARRAY ]) ) ) 
             { 
+            __context__.SourceCodeLine = 520;
+            COMMAND = (ushort) ( 1 ) ; 
+            IARRAYSP = (ushort) ( IARRAY ) ; 
             __context__.SourceCodeLine = 524;
             CreateWait ( "TIMEOUTSP" , 100 , TIMEOUTSP_Callback ) ; 
             __context__.SourceCodeLine = 531;
@@ -774,6 +775,7 @@ public void TIMEOUTSP_CallbackFn( object stateInfo )
             SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
             __LocalWait__.RemoveFromList();
             
+            IARRAY = (ushort) ( IARRAYSP ) ; 
             __context__.SourceCodeLine = 526;
             ISETPOINT[ (IARRAY) ] = (ushort) ( SETPOINT[ IARRAY ] .UshortValue ) ; 
             __context__.SourceCodeLine = 527;
@@ -1054,6 +1056,7 @@ private ushort LASTADDR = 0;
 private ushort OFFSET = 0;
 private ushort NUMCOM = 0;
 private ushort IARRAY = 0;
+private ushort IARRAYSP = 0;
 private ushort TIMEBUFF = 0;
 private ushort COMMAND = 0;
 private CrestronString BUFF__DOLLAR__;
