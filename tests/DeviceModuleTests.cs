@@ -1,7 +1,7 @@
 using Xunit;
 
-// The four device modules (001, 002, 004, 005), each through the gateway to the device stand-in,
-// with registers preset: bit 7 of the high byte marks a device present.
+// The four device modules (ritro, dimmer, shutter, syvidex), each through the gateway to the
+// device stand-in, with registers preset: bit 7 of the high byte marks a device present.
 public class DeviceModuleTests
 {
     // A poll, the lines it shows, then the end of its parse.

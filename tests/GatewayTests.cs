@@ -2,7 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using Xunit;
 
-// The gateway (003) between the processor stand-in's modules and the device stand-in.
+// The gateway between the processor stand-in's modules and the device stand-in.
 public class GatewayTests
 {
     const string ReadTwoFrom513 = "00 00 00 00 00 06 01 03 02 01 00 02";

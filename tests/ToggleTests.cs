@@ -1,6 +1,6 @@
 using Xunit;
 
-// The multi-toggle memory (006), as the processor stand-in starts it with DINPUT[1] to [8] connected.
+// The multi-toggle memory, as the processor stand-in starts it with DINPUT[1] to [8] connected.
 public class ToggleTests
 {
     [Fact]

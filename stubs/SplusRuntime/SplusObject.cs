@@ -1,6 +1,6 @@
 // Stand-in for the processor's SIMPL+ runtime: the base class of a compiled user module, its
 // execution context, its named waits and its non-volatile memory (NVRAM). Written from the calls
-// that the modules in 001-006 make; a wait counts ticks of 10 ms.
+// that the six modules make; a wait counts ticks of 10 ms.
 using System;
 using System.Collections.Generic;
 using System.IO;
