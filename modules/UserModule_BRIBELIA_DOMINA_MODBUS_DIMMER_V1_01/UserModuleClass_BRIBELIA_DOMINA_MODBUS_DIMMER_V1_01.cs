@@ -265,9 +265,9 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
     
         try
         {
-            Wait __context__ = (Wait)stateInfo;
-            SplusExecutionContext __uppercontext__ = SplusThreadStartCode(__context__);
-            __context__.RemoveFromList();
+            Wait __LocalWait__ = (Wait)stateInfo;
+            SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
+            __LocalWait__.RemoveFromList();
             
             __context__.SourceCodeLine = 187;
             DIM_ON_F [ (int)(IARRAY)] .Value = (ushort) ( Bit( (CrestronString) ( RX__DOLLAR__ ), (int) ( 12 ) , (ushort)( 0 ) ) ) ; 
@@ -314,9 +314,9 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
     
         try
         {
-            Wait __context__ = (Wait)stateInfo;
-            SplusExecutionContext __uppercontext__ = SplusThreadStartCode(__context__);
-            __context__.RemoveFromList();
+            Wait __LocalWait__ = (Wait)stateInfo;
+            SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
+            __LocalWait__.RemoveFromList();
             
             ushort 
                 _LCV_ = 0;
@@ -476,9 +476,9 @@ public void WAITCLOCKON_CallbackFn( object stateInfo )
 
     try
     {
-        Wait __context__ = (Wait)stateInfo;
-        SplusExecutionContext __uppercontext__ = SplusThreadStartCode(__context__);
-        __context__.RemoveFromList();
+        Wait __LocalWait__ = (Wait)stateInfo;
+        SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
+        __LocalWait__.RemoveFromList();
         
         __context__.SourceCodeLine = 315;
         CLOCK = (ushort) ( 1 ) ; 
@@ -501,9 +501,9 @@ public void WAITCLOCKOFF_CallbackFn( object stateInfo )
 
     try
     {
-        Wait __context__ = (Wait)stateInfo;
-        SplusExecutionContext __uppercontext__ = SplusThreadStartCode(__context__);
-        __context__.RemoveFromList();
+        Wait __LocalWait__ = (Wait)stateInfo;
+        SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
+        __LocalWait__.RemoveFromList();
         
         __context__.SourceCodeLine = 320;
         CLOCK = (ushort) ( 0 ) ; 
@@ -522,9 +522,9 @@ public void WAITLEVELSTORED_CallbackFn( object stateInfo )
 
     try
     {
-        Wait __context__ = (Wait)stateInfo;
-        SplusExecutionContext __uppercontext__ = SplusThreadStartCode(__context__);
-        __context__.RemoveFromList();
+        Wait __LocalWait__ = (Wait)stateInfo;
+        SplusExecutionContext __context__ = SplusThreadStartCode(__LocalWait__);
+        __LocalWait__.RemoveFromList();
         
         __context__.SourceCodeLine = 327;
         if ( Functions.TestForTrue  ( ( Functions.BoolToInt( ILEVEL[ (int)(IARRAYLEVEL)] > 0 ) )  ) ) 

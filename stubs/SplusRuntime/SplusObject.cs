@@ -20,8 +20,8 @@ namespace Crestron.Logos.SplusObjects
 
     public delegate void WaitFunction(object stateInfo);
 
-    // A pending named wait. The modules' callbacks use it as their execution context.
-    public class Wait : SplusExecutionContext
+    // A pending named wait.
+    public class Wait
     {
         readonly SplusObject owner;
         readonly string name;
@@ -67,7 +67,7 @@ namespace Crestron.Logos.SplusObjects
         public abstract void LogosSplusInitialize();
         public abstract void LogosSimplSharpInitialize();
 
-        public SplusExecutionContext SplusThreadStartCode(object info) => info as Wait ?? new SplusExecutionContext();
+        public SplusExecutionContext SplusThreadStartCode(object info) => new SplusExecutionContext();
         public SplusExecutionContext SplusFunctionMainStartCode() => new SplusExecutionContext();
         public void ObjectCatchHandler(Exception e) => Console.WriteLine($"{InstanceName}: {e}");
         public void ObjectFinallyHandler(object info = null) => NVRAM?.Save();
