@@ -150,7 +150,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
         public override object FunctionMain (  object __obj__ ) 
             { 
             ushort 
-                _LCV_ = 0;
+                I = 0;
             
             try
             {
@@ -177,16 +177,16 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                     
                         {
                         int __FN_FORSTART_VAL__1 = (int) ( 1 ) ;
-                        _LCV_  = (ushort) ( __FN_FORSTART_VAL__1) ; 
+                        I  = (ushort) ( __FN_FORSTART_VAL__1) ; 
                         int __FN_FOREND_VAL__1 = (int)255; 
                         int __FN_FORSTEP_VAL__1 = (int)1; 
-                        for (; ((__FN_FORSTEP_VAL__1 > 0) && (_LCV_  >= __FN_FORSTART_VAL__1) && (_LCV_  <= __FN_FOREND_VAL__1)) || 
-                                ((__FN_FORSTEP_VAL__1 < 0) && (_LCV_  <= __FN_FORSTART_VAL__1) && (_LCV_  >= __FN_FOREND_VAL__1))  ; _LCV_  += (ushort)(__FN_FORSTEP_VAL__1))
+                        for (; ((__FN_FORSTEP_VAL__1 > 0) && (I  >= __FN_FORSTART_VAL__1) && (I  <= __FN_FOREND_VAL__1)) || 
+                                ((__FN_FORSTEP_VAL__1 < 0) && (I  <= __FN_FORSTART_VAL__1) && (I  >= __FN_FOREND_VAL__1))  ; I  += (ushort)(__FN_FORSTEP_VAL__1))
                             {
                             __context__.SourceCodeLine = 173;
-                            CHKP [ (int)(_LCV_) ]  = (ushort) ( 0 ) ; 
+                            CHKP [ (int)(I) ]  = (ushort) ( 0 ) ; 
                             __context__.SourceCodeLine = 174;
-                            ILEVEL [ (int)(_LCV_) ]  = (ushort) ( 0 ) ; 
+                            ILEVEL [ (int)(I) ]  = (ushort) ( 0 ) ; 
                             __context__.SourceCodeLine = 171;
                             } 
                         
@@ -319,10 +319,10 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
             __LocalWait__.RemoveFromList();
             
             ushort 
-                _LCV_ = 0;
+                I = 0;
             
             ushort 
-                _LTMP_1_ = 0;
+                ADDR = 0;
             
             
             __context__.SourceCodeLine = 228;
@@ -330,43 +330,43 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
             __context__.SourceCodeLine = 232;
             X = (ushort) ( 0 ) ; 
             __context__.SourceCodeLine = 233;
-            _LTMP_1_  = (ushort) ( 0 ) ; 
+            ADDR  = (ushort) ( 0 ) ; 
             __context__.SourceCodeLine = 235;
             
                 {
                 int __FN_FORSTART_VAL__1 = (int) ( 1 ) ;
-                _LCV_  = (ushort) ( __FN_FORSTART_VAL__1) ; 
+                I  = (ushort) ( __FN_FORSTART_VAL__1) ; 
                 int __FN_FOREND_VAL__1 = (int)Functions.Length( BUFF__DOLLAR__ ); 
                 int __FN_FORSTEP_VAL__1 = (int)2; 
-                for (; ((__FN_FORSTEP_VAL__1 > 0) && (_LCV_  >= __FN_FORSTART_VAL__1) && (_LCV_  <= __FN_FOREND_VAL__1)) || 
-                        ((__FN_FORSTEP_VAL__1 < 0) && (_LCV_  <= __FN_FORSTART_VAL__1) && (_LCV_  >= __FN_FOREND_VAL__1))  ; _LCV_  += (ushort)(__FN_FORSTEP_VAL__1))
+                for (; ((__FN_FORSTEP_VAL__1 > 0) && (I  >= __FN_FORSTART_VAL__1) && (I  <= __FN_FOREND_VAL__1)) || 
+                        ((__FN_FORSTEP_VAL__1 < 0) && (I  <= __FN_FORSTART_VAL__1) && (I  >= __FN_FOREND_VAL__1))  ; I  += (ushort)(__FN_FORSTEP_VAL__1))
                     {
                     __context__.SourceCodeLine = 237;
-                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt( Bit( BUFF__DOLLAR__ , (int)_LCV_ , (ushort)( 7 ) ) == 1 ) )  ) ) 
+                    if ( Functions.TestForTrue  ( ( Functions.BoolToInt( Bit( BUFF__DOLLAR__ , (int)I , (ushort)( 7 ) ) == 1 ) )  ) ) 
                         { 
                         __context__.SourceCodeLine = 239;
-                        _LTMP_1_  = (ushort) ( ((_LCV_ + 1) / 2)) ; 
+                        ADDR  = (ushort) ( ((I + 1) / 2)) ; 
                         __context__.SourceCodeLine = 240;
-                        LASTADDR = (ushort) ( ((_LCV_ + 1) / 2) ) ; 
+                        LASTADDR = (ushort) ( ((I + 1) / 2) ) ; 
                         __context__.SourceCodeLine = 241;
-                        CHKP [ (int)(_LTMP_1_) ]  = (ushort) ( 1 ) ; 
+                        CHKP [ (int)(ADDR) ]  = (ushort) ( 1 ) ; 
                         __context__.SourceCodeLine = 243;
                         
                         __context__.SourceCodeLine = 248;
-                        DIM_ON_F [ (int)(_LTMP_1_) ] .Value = (ushort) ( Bit( (CrestronString) ( BUFF__DOLLAR__ ), (int) ( (_LCV_ + 1) ) , (ushort)( 0 ) ) ) ; 
+                        DIM_ON_F [ (int)(ADDR) ] .Value = (ushort) ( Bit( (CrestronString) ( BUFF__DOLLAR__ ), (int) ( (I + 1) ) , (ushort)( 0 ) ) ) ; 
                         __context__.SourceCodeLine = 250;
-                        if ( Functions.TestForTrue  ( ( DIM_ON_F[ (int)(_LTMP_1_)].Value)  ) ) 
+                        if ( Functions.TestForTrue  ( ( DIM_ON_F[ (int)(ADDR)].Value)  ) ) 
                             { 
                             __context__.SourceCodeLine = 252;
-                            LEVELOUT [ (int)(_LTMP_1_) ]  .Value = (ushort) ((Byte( BUFF__DOLLAR__ , (int)( (_LCV_ + 1) ) )) >> ( 1 ))  ; 
+                            LEVELOUT [ (int)(ADDR) ]  .Value = (ushort) ((Byte( BUFF__DOLLAR__ , (int)( (I + 1) ) )) >> ( 1 ))  ; 
                             __context__.SourceCodeLine = 253;
-                            _SplusNVRAM . LEVELSTORED [ (int)(_LTMP_1_)]  = (ushort) ( LEVELOUT[ (int)(_LTMP_1_)].Value ) ; 
+                            _SplusNVRAM . LEVELSTORED [ (int)(ADDR)]  = (ushort) ( LEVELOUT[ (int)(ADDR)].Value ) ; 
                             } 
                         
                         else 
                             {
                             __context__.SourceCodeLine = 257;
-                            LEVELOUT [ (int)(_LTMP_1_) ]  .Value = (ushort) ( 0 ) ; 
+                            LEVELOUT [ (int)(ADDR) ]  .Value = (ushort) ( 0 ) ; 
                             } 
                         
                         } 
