@@ -37,9 +37,7 @@ namespace UserModule_BRIRITRO
             __context__.SourceCodeLine = 77;
             BUSY  .Value = (ushort) ( 1 ) ; 
             __context__.SourceCodeLine = 78;
-            int IF_0 = -1; // Length: 1 - Type: INT
-            IF_0 = (int)( TYPE ) ; 
-            if( Functions.TestForTrue ( Functions.BoolToInt (IF_0 == 11) ) ) 
+            if( Functions.TestForTrue ( Functions.BoolToInt (TYPE == 11) ) ) 
                 { 
                 __context__.SourceCodeLine = 82;
                 COMMAND  .UpdateValue ( "\u0000\u0000\u0000\u0000\u0000\u0006\u0001\u0003\u0000\u0001\u0000\u0064"  ) ; 
