@@ -270,7 +270,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
             __LocalWait__.RemoveFromList();
             
             __context__.SourceCodeLine = 187;
-            DIM_ON_F [ (int)(IARRAY)] .Value = (ushort) ( Bit( (CrestronString) ( RX__DOLLAR__ ), (int) ( 12 ) , (ushort)( 0 ) ) ) ; 
+            DIM_ON_F [ (int)(IARRAY)] .Value = (ushort) ( Bit( RX__DOLLAR__ , (int) ( 12 ) , (ushort)( 0 ) ) ) ; 
             __context__.SourceCodeLine = 188;
             if ( Functions.TestForTrue  ( ( LEVELFLAG)  ) ) 
                 { 
@@ -353,7 +353,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_DIMMER_V1_01
                         __context__.SourceCodeLine = 243;
                         
                         __context__.SourceCodeLine = 248;
-                        DIM_ON_F [ (int)(ADDR) ] .Value = (ushort) ( Bit( (CrestronString) ( BUFF__DOLLAR__ ), (int) ( (I + 1) ) , (ushort)( 0 ) ) ) ; 
+                        DIM_ON_F [ (int)(ADDR) ] .Value = (ushort) ( Bit( BUFF__DOLLAR__ , (int) ( (I + 1) ) , (ushort)( 0 ) ) ) ; 
                         __context__.SourceCodeLine = 250;
                         if ( Functions.TestForTrue  ( ( DIM_ON_F[ (int)(ADDR)].Value)  ) ) 
                             { 

@@ -83,13 +83,13 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( IP == "192.168.0.100" ))  ) ) 
                     {
                     __context__.SourceCodeLine = 157;
-                    Print( "DEFAULT IP ADDRESS= \'{0}\'\r\n", (object)"192.168.0.100" ) ; 
+                    Print( "DEFAULT IP ADDRESS= \'{0}\'\r\n", "192.168.0.100" ) ; 
                     }
                 
                 else 
                     {
                     __context__.SourceCodeLine = 161;
-                    Print( "IP ADDRESS= \'{0}\'\r\n", (object)IP ) ; 
+                    Print( "IP ADDRESS= \'{0}\'\r\n", IP ) ; 
                     }
                 
                 } 
@@ -97,7 +97,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
             else 
                 {
                 __context__.SourceCodeLine = 167;
-                Print( "WRONG FORMAT IP ADDRESS! \'{0}\'\r\n", (object)IP ) ; 
+                Print( "WRONG FORMAT IP ADDRESS! \'{0}\'\r\n", IP ) ; 
                 }
             
             __context__.SourceCodeLine = 169;
@@ -151,7 +151,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
                 __context__.SourceCodeLine = 191;
                 // The last argument, 1, lets the socket reconnect by itself after a drop until it
                 // is disconnected on release.
-                Functions.SocketConnectClient ( TCP_MODBUS , (CrestronString)( IP ) , (ushort)( PORT.Value ) , (ushort)( 1 ) ) ; 
+                Functions.SocketConnectClient ( TCP_MODBUS , IP , (ushort)( PORT.Value ) , (ushort)( 1 ) ) ; 
                 __context__.SourceCodeLine = 192;
                 // ENABLE_F shows that a connect was requested, not that the socket is up.
                 // TCP_MODBUS_F reports the real link state.
@@ -355,7 +355,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
                     SETCOM = (ushort) ( 1 ) ; 
                     RANGEADR = (ushort) ( IMODULE ) ; 
                     __context__.SourceCodeLine = 253;
-                    Functions.SocketSend ( TCP_MODBUS , (CrestronString)( FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) ; 
+                    Functions.SocketSend ( TCP_MODBUS , FROM_MODULE__DOLLAR__[ RANGEADR ] ) ; 
                     __context__.SourceCodeLine = 255;
                     // The lockout lasts 300 S+ ticks, which at 10 ms per tick is about 3 seconds.
                     // When it ends, the callback clears SETCOM.
@@ -377,7 +377,7 @@ namespace UserModule_BRIBELIA_DOMINA_MODBUS_GATEWAY_V1_01
                         { 
                         __context__.SourceCodeLine = 264;
                         RANGEADR = (ushort) ( IMODULE ) ; 
-                        Functions.SocketSend ( TCP_MODBUS , (CrestronString)( FROM_MODULE__DOLLAR__[ RANGEADR ] ) ) ; 
+                        Functions.SocketSend ( TCP_MODBUS , FROM_MODULE__DOLLAR__[ RANGEADR ] ) ; 
                         } 
                     
                     } 
