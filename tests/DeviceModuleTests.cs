@@ -11,7 +11,13 @@ public class DeviceModuleTests
         processor.Expect([.. shown, "TimeBuff="]);
     }
 
-    static void Push(Run processor, string input) => processor.Send($"{input} 1", $"{input} 0");
+    // A press, a moment after what came before it as a user's would be: a reply that has just been
+    // shown is still being read and its buffer cleared.
+    static void Push(Run processor, string input)
+    {
+        Thread.Sleep(100);
+        processor.Send($"{input} 1", $"{input} 0");
+    }
 
     [Fact]
     public void RitroPollShowsInputAndAlarmOfEachPresentDevice()
